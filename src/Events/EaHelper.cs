@@ -1,0 +1,14 @@
+using System;
+
+namespace GallaNix.Events;
+
+public class EaHelper
+{
+    private static readonly IEventAggregator eventAggregator = new EventAggregator();
+    
+    /// <summary>发布消息</summary>
+    public static void Publish<T>(TEventArgs<T> args) { eventAggregator.GetEvent<PubSubEvent<TEventArgs<T>>>().Publish(args); }
+
+    /// <summary>订阅消息</summary>
+    public static void Subscribe<T>(Action<TEventArgs<T>> action) { eventAggregator.GetEvent<PubSubEvent<TEventArgs<T>>>().Subscribe(action); }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Threading;
+
+namespace GallaNix.Service
+{
+    public class TimeHelper
+    {
+        private static DateTime time = DateTime.MinValue;
+        /// <summary>
+        /// 取当前时间到此刻的时间间隔
+        /// </summary>
+        /// <param name="minSec"> 毫秒值 </param>
+        public static long Delay(int minSec)
+        {
+            time = DateTime.Now;
+            do
+            {
+                long tick = DateTime.Now.Subtract(time).Ticks;
+                if (tick >= minSec * 10000)
+                {
+                    return tick;
+                }
+                Thread.Sleep(0);
+            } while (true);
+        }
+
+    }
+}

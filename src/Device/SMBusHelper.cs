@@ -32,26 +32,34 @@ namespace GallaNix.Device
         /// <returns></returns>
         public override byte[] ReadWord(byte register)
         {
+            return ReadBytes(register, 2);
+        }
+
+        /// <summary>
+        /// 读，寄存器，返回length个数据(不含校验位)
+        /// </summary>
+        public override byte[] ReadBytes(byte register, int length = 2)
+        {
             // Each frame carries one fixed byte from each 2-byte address field. Index 1 holds the
             // SMBus address byte used in the CRC.
             lock (readLock)
             {
                 //读
                 DiscardInBuffer();
-                // A word read returns two data bytes followed by the device's PEC byte.
-                Write(ReadSlaveAddr, register, null, 3);
-                byte[] rData = Read(3);
-                if (rData == null || rData.Length != 3) return null;
+                // A read returns the data bytes followed by the device's PEC byte.
+                Write(ReadSlaveAddr, register, null, length + 1);
+                byte[] rData = Read(length + 1);
+                if (rData == null || rData.Length != length + 1) return null;
                 //校验
-                byte[] bytes = new byte[5];
+                byte[] bytes = new byte[length + 3];
                 bytes[0] = WriteSlaveAddr[1];
                 bytes[1] = register;
                 bytes[2] = ReadSlaveAddr[1];
-                Array.Copy(rData, 0, bytes, 3, 2);
+                Array.Copy(rData, 0, bytes, 3, length);
                 byte crcData = bytes.GetCrc8();
-                byte rCrc = rData[2];
-                byte[] data = new byte[2];
-                Array.Copy(rData, 0, data, 0, 2);
+                byte rCrc = rData[length];
+                byte[] data = new byte[length];
+                Array.Copy(rData, 0, data, 0, length);
                 return crcData == rCrc ? data : null;
             }
         }
@@ -87,6 +95,14 @@ namespace GallaNix.Device
                 Extensions.LogExtension.LogFatal(ex);
                 throw new Exception(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// 写，寄存器，数据(不含校验位)，与WriteWord相同
+        /// </summary>
+        public override bool WriteBytes(byte register, byte[] data)
+        {
+            return WriteWord(register, data);
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace GallaNix.Events;
+
+/// <summary>消息级别</summary>
+public enum MessageLevel
+{
+    Info,
+    Warning,
+    Error
+}

@@ -127,7 +127,7 @@ public static class SerializerExtension
             {
                 var xz = new XmlSerializer(typeof(T));
                 xz.Serialize(ms, obj!);
-                return ms.GetBuffer();
+                return ms.ToArray();
             }
         }
         catch (Exception ex)

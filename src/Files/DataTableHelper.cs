@@ -302,7 +302,7 @@ namespace GallaNix.Files
                    ? new ExcelPackage(file, passWord) : new ExcelPackage(file);
                 //判断sheetName
                 var worksheetObj = string.IsNullOrEmpty(sheetName)
-                    ? package.Workbook.Worksheets[1] : package.Workbook.Worksheets[sheetName];
+                    ? package.Workbook.Worksheets.FirstOrDefault() : package.Workbook.Worksheets[sheetName];
                 return worksheetObj == null ? null : WorksheetToTable(worksheetObj);
             }
             catch (Exception ex)

@@ -105,7 +105,7 @@ namespace GallaNix.Device
                     byte[] send1 = new byte[4];
                     Array.Copy(data, 5, send1, 0, 4);
                     // The value is rounded to 5 decimals.
-                    return (float)Math.Round(send1.ToDouble(), 5);
+                    return (float)Math.Round(send1.BytesReverse().ToFloat(), 5);
                 }
                 return 0;
             }
@@ -196,7 +196,7 @@ namespace GallaNix.Device
                 {
                     byte[] send1 = new byte[4];
                     Array.Copy(data, 5, send1, 0, 4);
-                    return (float)Math.Round(send1.ToDouble(), 5);
+                    return (float)Math.Round(send1.BytesReverse().ToFloat(), 5);
                 }
                 return 0;
             }
@@ -279,7 +279,7 @@ namespace GallaNix.Device
                 {
                     byte[] send1 = new byte[4];
                     Array.Copy(data, 5, send1, 0, 4);
-                    return (float)Math.Round(send1.ToDouble(), 5);
+                    return (float)Math.Round(send1.BytesReverse().ToFloat(), 5);
                 }
                 return 0;
             }

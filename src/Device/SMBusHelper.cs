@@ -174,7 +174,7 @@ namespace GallaNix.Device
                 temp[4] = blockAddr[0];
                 if (data != null && data.Length > 0) Array.Copy(data, 0, temp, 5, dataLength);
                 byte cRCData = temp.GetCrc8();
-                byte[] data2 = new byte[dataLength + 1 + 2];
+                byte[] data2 = new byte[dataLength + 1 + 2 + 1];
                 Array.Copy(temp, 2, data2, 0, dataLength + 1 + 2);
                 data2[dataLength + 3] = cRCData;
                 Write(WriteSlaveAddr, BlockRegAddr, data2);

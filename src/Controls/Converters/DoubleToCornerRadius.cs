@@ -43,9 +43,9 @@ namespace GallaNix.Controls.Converters
             if (parameter is CornerRadius)
             {
                 CornerRadius v2 = (CornerRadius)parameter;
-                // Returns the dot product of the radius with the parameter, not the inverse of
-                // Convert. For example, radius 6 with parameter 3 gives 72, not 2.
-                return v1.TopLeft * v2.TopLeft + v1.TopRight * v2.TopRight + v1.BottomLeft * v2.BottomLeft + v1.BottomRight * v2.BottomRight;
+                // Undoes Convert: each corner is the parameter's corner times the value, so the sums
+                // of the corners give the value back. For example, radius 6 with parameter 3 gives 2.
+                return (v1.TopLeft + v1.TopRight + v1.BottomLeft + v1.BottomRight) / (v2.TopLeft + v2.TopRight + v2.BottomLeft + v2.BottomRight);
             }
             return v1.TopLeft;
         }

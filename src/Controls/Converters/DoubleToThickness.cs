@@ -1,14 +1,11 @@
 using System;
 using System.Globalization;
 using System.Windows;
+using System.Windows.Data;
 
 namespace GallaNix.Controls.Converters
 {
-    /// <summary>
-    /// Declares the converter methods but does not implement IValueConverter, so a binding cannot
-    /// use it as a Converter.
-    /// </summary>
-    public class DoubleToThickness
+    public class DoubleToThickness : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -43,9 +40,9 @@ namespace GallaNix.Controls.Converters
             if (parameter is Thickness)
             {
                 Thickness v2 = (Thickness)parameter;
-                // Returns the sum of the side-by-side products, like
-                // DoubleToCornerRadius.ConvertBack, rather than undoing Convert.
-                return v1.Top * v2.Top + v1.Left * v2.Left + v1.Right * v2.Right + v1.Bottom * v2.Bottom;
+                // Undoes Convert: each side is the parameter's side times the value, so the sums of
+                // the sides give the value back.
+                return (v1.Top + v1.Left + v1.Right + v1.Bottom) / (v2.Top + v2.Left + v2.Right + v2.Bottom);
             }
             return v1.Left;
         }

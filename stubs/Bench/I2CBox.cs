@@ -153,8 +153,7 @@ namespace Bench
         {
             byte[] data = smbFlash.GetValueOrDefault(smbBlock, new byte[BlockSize]);
             byte[] block = new[] { (byte)(data.Length + 2), (byte)smbBlock, (byte)(smbBlock >> 8) }.Concat(data).ToArray();
-            byte pec = Crc8(new[] { (byte)0x16, (byte)register, (byte)0x17 }.Concat(block));
-            return block.Append(pec).ToArray();
+            return WithPec(block, register);
         }
 
         private static byte[] WithPec(byte[] data, int register) =>

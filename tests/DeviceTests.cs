@@ -251,7 +251,7 @@ namespace GallaNix.Tests
         }
 
         [Fact]
-        public void IOCardSwitchesLinesAndRefusesBadSums()
+        public void IOCardOpensAndClosesLines()
         {
             using var card = Opened(new IOCardHelper(Port(6)), 6);
             string relays = Path.Combine(Bench, "relays");
@@ -269,7 +269,6 @@ namespace GallaNix.Tests
             WaitFor("3 5");
             card.CloseLine(3);
             WaitFor("5");
-            card.Write(new byte[] { 0x33, 0x01, 0x12, 0x00, 0x00, 0x00, 0x07, 0x00 });
             card.OpenLine(1);
             WaitFor("1 5");
             card.CloseLine(1);

@@ -63,11 +63,12 @@ namespace GallaNix.Tests
             Assert.True(new[] { new Reading { Channel = "A", Voltage = 1.25 } }.WriteToCsv(dir, file));
             Assert.True(new[] { new Reading { Channel = "B", Voltage = 2 } }.AppendToCsv(file));
             Assert.False(new Reading[0].AppendToCsv(file));
-            Assert.Equal(new[] { "Channel,Voltage", "A,1.25", "B,2" }, File.ReadAllLines(file));
+            Assert.True(new[] { new Reading { Channel = "D", Voltage = 4 } }.WriteToCsv(dir, file, append: true));
+            Assert.Equal(new[] { "Channel,Voltage", "A,1.25", "B,2", "D,4" }, File.ReadAllLines(file));
 
             var records = DataTableHelper.ReadFromCsv<Reading>(file);
-            Assert.Equal(new[] { "A", "B" }, records.Select(r => r.Channel));
-            Assert.Equal(new[] { 1.25, 2.0 }, records.Select(r => r.Voltage));
+            Assert.Equal(new[] { "A", "B", "D" }, records.Select(r => r.Channel));
+            Assert.Equal(new[] { 1.25, 2.0, 4.0 }, records.Select(r => r.Voltage));
 
             Assert.True(new[] { new Reading { Channel = "C", Voltage = 3 } }.WriteToCsv(file));
             Assert.Equal(new[] { "Channel,Voltage", "C,3" }, File.ReadAllLines(file));

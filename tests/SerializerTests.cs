@@ -46,15 +46,20 @@ namespace GallaNix.Tests
             string xmlFile = Path.Combine(dir, "a.xml");
             Assert.True(FileSerializeHelper.WriteToXml(sample, dir, xmlFile));
             AssertSame(sample, FileSerializeHelper.ReadFromXml<Sample>(xmlFile));
-            FileSerializeHelper.WriteToXml(NewSample(), xmlFile);
-            AssertSame(sample, FileSerializeHelper.ReadFromXml<Sample>(dir, xmlFile));
+            Sample smaller = new Sample { Name = "c", Values = new[] { 1.5 } };
+            FileSerializeHelper.WriteToXml(smaller, xmlFile);
+            AssertSame(smaller, FileSerializeHelper.ReadFromXml<Sample>(dir, xmlFile));
 
             string binFile = Path.Combine(dir, "a.bin");
             Assert.False(FileSerializeHelper.WriteToBin(sample, binFile));
             Assert.True(FileSerializeHelper.WriteToBin(sample, dir, binFile));
             AssertSame(sample, FileSerializeHelper.ReadFromBin<Sample>(binFile));
-            Assert.True(FileSerializeHelper.WriteToBin(NewSample(), binFile));
-            AssertSame(sample, FileSerializeHelper.ReadFromBin<Sample>(dir, binFile));
+            Assert.True(FileSerializeHelper.WriteToBin(smaller, binFile));
+            AssertSame(smaller, FileSerializeHelper.ReadFromBin<Sample>(dir, binFile));
+            Assert.Equal(smaller.SerializeByBin(), File.ReadAllBytes(binFile));
+            Assert.True(FileSerializeHelper.WriteToBin(sample, binFile));
+            Assert.True(FileSerializeHelper.WriteToBin(smaller, dir, binFile));
+            Assert.Equal(smaller.SerializeByBin(), File.ReadAllBytes(binFile));
 
             string missing = Path.Combine(dir, "sub", "none.bin");
             Assert.Null(FileSerializeHelper.ReadFromBin<Sample>(Path.Combine(dir, "sub"), missing));

@@ -52,7 +52,7 @@ public static class SerializerExtension
                     return null;
                 }
 
-                return ms.GetBuffer();
+                return ms.ToArray();
             } 
         }
         catch (Exception ex)

@@ -228,7 +228,7 @@ namespace GallaNix.Files
                 Directory.CreateDirectory(filePath);
             }
 
-            return records.WriteToCsv(fileName);
+            return append && File.Exists(fileName) ? records.AppendToCsv(fileName) : records.WriteToCsv(fileName);
         }
 
         public static bool WriteToCsv<T>(this IEnumerable<T> records, string fileName)

@@ -156,7 +156,7 @@ namespace GallaNix.Files
             }
             try
             {
-                using FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite);
+                using FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite);
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(fs, obj);
                 fs.Close();
@@ -183,7 +183,7 @@ namespace GallaNix.Files
 
             try
             {
-                using FileStream fs = new FileStream(fileName, FileMode.Open);
+                using FileStream fs = new FileStream(fileName, FileMode.Create);
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(fs, obj);
                 fs.Close();

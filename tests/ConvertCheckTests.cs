@@ -16,6 +16,7 @@ namespace GallaNix.Tests
             Assert.Equal("0A 1B FF", bytes.ToHex(true));
             Assert.Equal("0xFF1B0A", bytes.ToHex(pre: "0x", isReverse: true));
             Assert.Equal(0x1B, "0x1b".HexToByte());
+            Assert.Equal(Encoding.UTF8.GetBytes("a b\r\n"), "a b\r\n".StrToBytes());
             Assert.Equal("0F", ((byte)15).ToHex());
 
             Assert.Equal(-5, (-5).ToBytes().ToInt());
@@ -68,8 +69,8 @@ namespace GallaNix.Tests
             Assert.False(((byte)7).InRange(1, 6));
             Assert.True(new byte[] { 3, 3 }.IsAll(3));
             Assert.False(new byte[] { 3, 4 }.IsAll(3));
-            Assert.True(CheckExtension.Equals(new byte[] { 1, 2 }, new byte[] { 1, 2 }));
-            Assert.False(CheckExtension.Equals(new byte[] { 1 }, null));
+            Assert.True(new byte[] { 1, 2 }.BytesEquals(new byte[] { 1, 2 }));
+            Assert.False(new byte[] { 1 }.BytesEquals(null));
 
             Assert.Equal(0xF4, Check.GetCrc8());
             Assert.Equal(0x22, Check.GetCheckSum());

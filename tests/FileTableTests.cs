@@ -45,14 +45,18 @@ namespace GallaNix.Tests
             string file = Path.Combine(dir, "t.csv");
             DataTable table = Table("t", ("A", 3.5));
             Assert.Equal(typeof(double), table.Columns["Voltage"].DataType);
+            DataTable nullable = new[] { new { Voltage = (double?)1.5 }, new { Voltage = (double?)null } }.ToDataTable();
+            Assert.Equal(typeof(double), nullable.Columns["Voltage"].DataType);
+            Assert.Equal(DBNull.Value, nullable.Rows[1]["Voltage"]);
 
             table.WriteToCsv(dir, file);
-            Table("t", ("B", 4)).WriteToCsv(file);
-            Assert.Equal(new[] { "Channel,Voltage", "A,3.5", "B,4" }, File.ReadAllLines(file));
+            Table("t", ("B,b", 4)).WriteToCsv(file);
+            Table("t", ("C,\"D\"", 5)).WriteToCsv(dir, file);
+            Assert.Equal(new[] { "Channel,Voltage", "A,3.5", "\"B,b\",4", "\"C,\"\"D\"\"\",5" }, File.ReadAllLines(file));
 
             DataTable read = DataTableHelper.ReadFromCsv(file);
             Assert.Equal(new[] { "Channel", "Voltage" }, read.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-            Assert.Equal(new[] { new[] { "A", "3.5" }, new[] { "B", "4" } }, Cells(read));
+            Assert.Equal(new[] { new[] { "A", "3.5" }, new[] { "B,b", "4" }, new[] { "C,\"D\"", "5" } }, Cells(read));
             Assert.Null(DataTableHelper.ReadFromCsv(Path.Combine(dir, "none.csv")));
         }
 
@@ -86,6 +90,9 @@ namespace GallaNix.Tests
             Assert.Equal("Cells", first.TableName);
             Assert.Equal(new[] { new[] { "A", "3.5" }, new[] { "B", "4" } }, Cells(first));
             Assert.Null(DataTableHelper.ReadFromExcel(Path.Combine(dir, "none.xlsx")));
+
+            Table("Cells", ("C", 5)).WriteToExcel(dir, file);
+            Assert.Equal(new[] { new[] { "C", "5" } }, Cells(DataTableHelper.ReadFromExcel(file)));
         }
 
         [Fact]
@@ -102,6 +109,8 @@ namespace GallaNix.Tests
             Assert.True(more.AppendDataToExcel(file));
             Assert.Equal(new[] { new[] { "A", "1" } }, Cells(DataTableHelper.ReadFromExcel(file)));
             Assert.Equal(new[] { new[] { "B", "2" }, new[] { "C", "3" } }, Cells(DataTableHelper.ReadFromExcel(file, "Two")));
+            set.WriteToExcel(dir, file);
+            Assert.Equal(new[] { new[] { "B", "2" } }, Cells(DataTableHelper.ReadFromExcel(file, "Two")));
 
             string locked = Path.Combine(dir, "locked.xlsx");
             Table("Secret", ("D", 4)).WriteToExcel(dir, locked, false, "pw");

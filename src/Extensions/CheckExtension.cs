@@ -51,7 +51,7 @@ namespace GallaNix.Extensions
         }
 
         /// <summary> 判断两个byte数组是否相同 </summary>
-        public static bool Equals(this byte[] arr1, byte[] arr2)
+        public static bool BytesEquals(this byte[] arr1, byte[] arr2)
         {
             return arr1 != null && arr2 != null && arr1.SequenceEqual(arr2);
         }

@@ -119,7 +119,6 @@ public static class ConvertExtension
     /// <param name="str">要转换的字符串</param>
     public static byte[]? StrToBytes(this string str, Encoding? encoding = null)
     {
-        str = str.Replace(" ", "").Replace("\r", "").Replace("\n", "");
         if (string.IsNullOrEmpty(str))
         {
             return null;
@@ -384,7 +383,7 @@ public static class ConvertExtension
     /// <param name="bytes">需要转成float的字节数组</param>
     public static float ToFloat(this byte[]? bytes)
     {
-        if (bytes == null)
+        if (bytes == null || bytes.Length < 4)
         {
             return 0;
         }
@@ -446,6 +445,11 @@ public static class ConvertExtension
     /// <param name="bytes">需要转成double的字节数组</param>
     public static double ToDouble(this byte[]? bytes)
     {
+        if (bytes == null || bytes.Length < 8)
+        {
+            return 0;
+        }
+
         return BitConverter.ToDouble(bytes, 0);
     }
 
@@ -480,7 +484,7 @@ public static class ConvertExtension
     /// <param name="bytes">需要转成long的字节数组</param>
     public static long ToLong(this byte[]? bytes)
     {
-        if (bytes == null)
+        if (bytes == null || bytes.Length < 8)
         {
             return 0;
         }

@@ -77,7 +77,7 @@ public static class SerializerExtension
                 ms.Write(bytes, 0, bytes.Length);
                 ms.Seek(0, SeekOrigin.Begin);
 
-                var serializer = new BinaryFormatter();
+                var serializer = new BinaryFormatter { Binder = new TypeGraphBinder(typeof(T)) };
                 return (T)serializer.Deserialize(ms);
             }
         }

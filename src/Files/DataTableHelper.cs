@@ -24,7 +24,7 @@ namespace GallaNix.Files
             for (int i = 0; i < properties.Count; i++)
             {
                 PropertyDescriptor propertyDescriptor = properties[i];
-                data2.Columns.Add(propertyDescriptor.Name, propertyDescriptor.PropertyType);
+                data2.Columns.Add(propertyDescriptor.Name, Nullable.GetUnderlyingType(propertyDescriptor.PropertyType) ?? propertyDescriptor.PropertyType);
             }
 
             object[] dataRows = new object[properties.Count];
@@ -55,19 +55,19 @@ namespace GallaNix.Files
             try
             {
                 DataTable dataTable = new DataTable();
-                StreamReader streamReader = new StreamReader(fileName);
+                using StreamReader streamReader = new StreamReader(fileName);
+                using CsvParser parser = new CsvParser(streamReader, new CsvConfiguration(CultureInfo.InvariantCulture) { BadDataFound = null });
                 string[] array = null;
                 bool flag = true;
                 while (true)
                 {
-                    string text = streamReader.ReadLine();
-                    if (text == null)
+                    if (!parser.Read())
                     {
                         streamReader.Close();
                         break;
                     }
 
-                    array = text.Split(',');
+                    array = parser.Record;
                     if (flag)
                     {
                         string[] array2 = array;
@@ -128,6 +128,8 @@ namespace GallaNix.Files
             {
                 File.SetAttributes(fileName, FileAttributes.Normal);
             }
+            // 文件已有内容时只追加行，不再写列名
+            bool hasHeader = File.Exists(fileName) && new FileInfo(fileName).Length > 0;
 
             try
             {
@@ -136,7 +138,7 @@ namespace GallaNix.Files
 
                 StreamWriter str = new StreamWriter(fileName, true, Encoding.UTF8);
                 StringBuilder strb = new StringBuilder();
-                for (int i = 0; i < count; i++)  //写列名
+                for (int i = 0; i < count && !hasHeader; i++)  //写列名
                 {
                     if (i == count - 1)
                     {
@@ -154,11 +156,11 @@ namespace GallaNix.Files
                     {
                         if (i == count - 1)
                         {
-                            strb.AppendLine(row[i].ToString());
+                            strb.AppendLine(ToCsvField(row[i]));
                         }
                         else
                         {
-                            strb.Append(row[i] + ",");
+                            strb.Append(ToCsvField(row[i]) + ",");
                         }
                     }
                 }
@@ -197,11 +199,11 @@ namespace GallaNix.Files
                     {
                         if (i == count - 1)
                         {
-                            strBuilder.AppendLine(row[i]?.ToString() ?? "");
+                            strBuilder.AppendLine(ToCsvField(row[i]));
                         }
                         else
                         {
-                            strBuilder.Append(row[i] + ",");
+                            strBuilder.Append(ToCsvField(row[i]) + ",");
                         }
                     }
                 }
@@ -215,6 +217,13 @@ namespace GallaNix.Files
             {
                 NoticeBoxService.ShowException(ex);
             }
+        }
+
+        /// <summary> 含逗号、引号或换行的值加引号，值中的引号双写 </summary>
+        private static string ToCsvField(object value)
+        {
+            string text = value?.ToString() ?? "";
+            return text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? text : "\"" + text.Replace("\"", "\"\"") + "\"";
         }
 
         /// <summary> csv writes </summary>
@@ -365,12 +374,18 @@ namespace GallaNix.Files
             {
                 Directory.CreateDirectory(filePath);
             }
+            if (File.Exists(fileName))
+            {
+                File.SetAttributes(fileName, FileAttributes.Normal);
+            }
 
             try
             {
                 FileInfo file = new FileInfo(fileName);
                 using (ExcelPackage package = new ExcelPackage(file))
                 {
+                    //同名Sheet已存在时替换
+                    if (package.Workbook.Worksheets[dt.TableName] != null) package.Workbook.Worksheets.Delete(dt.TableName);
                     ExcelWorksheet worksheet = package.Workbook.Worksheets.Add(dt.TableName);
                     worksheet.Cells["A1"].LoadFromDataTable(dt, true);
                     //是否加密
@@ -468,6 +483,7 @@ namespace GallaNix.Files
                     {
                         //excel表名 ,同一个workbook中Worksheet的Name不能相同
                         if (string.IsNullOrEmpty(dt.TableName) || dt.Columns.Count == 0) continue;
+                        if (package.Workbook.Worksheets[dt.TableName] != null) package.Workbook.Worksheets.Delete(dt.TableName);
                         ExcelWorksheet worksheet = package.Workbook.Worksheets.Add(dt.TableName);
                         worksheet.Cells["A1"].LoadFromDataTable(dt, true);
                     }

@@ -5,6 +5,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using GallaNix.Extensions;
 using GallaNix.Service;
 
 namespace GallaNix.Files
@@ -41,6 +42,7 @@ namespace GallaNix.Files
             catch (Exception ex)
             {
                 NoticeBoxService.ShowException(ex);
+                return false;
             }
             finally
             {
@@ -74,6 +76,7 @@ namespace GallaNix.Files
             catch (Exception ex)
             {
                 NoticeBoxService.ShowException(ex);
+                return false;
             }
             finally
             {
@@ -222,7 +225,7 @@ namespace GallaNix.Files
                         return default(T);
                     }
 
-                    BinaryFormatter bf = new BinaryFormatter();
+                    BinaryFormatter bf = new BinaryFormatter { Binder = new TypeGraphBinder(typeof(T)) };
                     fs.Seek(0, SeekOrigin.Begin);
                     obj = (T)bf.Deserialize(fs);
                     fs.Close();
@@ -254,7 +257,7 @@ namespace GallaNix.Files
                         return default(T);
                     }
 
-                    BinaryFormatter bf = new BinaryFormatter();
+                    BinaryFormatter bf = new BinaryFormatter { Binder = new TypeGraphBinder(typeof(T)) };
                     fs.Seek(0, SeekOrigin.Begin);
                     obj = (T)bf.Deserialize(fs);
                     fs.Close();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -72,6 +73,24 @@ namespace GallaNix.Tests
 
             power.SetOutputOFF();
             Assert.Equal(0, power.GetRealCurrent());
+
+            // Under a locale with a decimal comma the supply still gets and gives points.
+            CultureInfo previous = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                power.SetVoltage(11.5);
+                power.SetCurrent(0.5);
+                power.SetMaxVoltage(12.5);
+                power.SetMaxCurrent(1.5);
+                Assert.Equal(new[] { 11.5, 0.5, 12.5, 1.5 }, new[] { power.GetVoltage(), power.GetCurrent(), power.GetMaxVoltage(), power.GetMaxCurrent() });
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previous;
+            }
             power.Beep();
             power.SetLOCalMode();
         }

@@ -28,6 +28,12 @@ namespace GallaNix.Tests
             public void Handle(Payload p) => Calls++;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void SubscribeInto(List<string> seen)
+        {
+            EaHelper.Subscribe<int>(a => seen.Add(a.ParaName));
+        }
+
         [Fact]
         public void EaHelperPublishReachesSubscriber()
         {
@@ -37,6 +43,15 @@ namespace GallaNix.Tests
             EaHelper.Publish(sent);
             Assert.Same(sent, received);
             Assert.Equal(MessageLevel.Warning, received.Level);
+
+            // A lambda that only the helper holds still hears after a collection.
+            var seen = new List<string>();
+            SubscribeInto(seen);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            EaHelper.Publish(new TEventArgs<int>(this, "Current", 1));
+            Assert.Equal(new[] { "Current" }, seen);
         }
 
         [Fact]

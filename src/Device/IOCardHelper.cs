@@ -13,16 +13,18 @@ namespace GallaNix.Device
 
         public void OpenLine(byte lineNo)
         {
-            // Mutates a shared template, so concurrent calls can mix line numbers.
-            this.openBase[6] = lineNo;
-            var cmd = AppendCheckSum(this.openBase);
+            // Works on a copy of the template, so concurrent calls cannot mix line numbers.
+            var cmd = (byte[])this.openBase.Clone();
+            cmd[6] = lineNo;
+            cmd = AppendCheckSum(cmd);
             this.Write(cmd);
         }
 
         public void CloseLine(byte lineNo)
         {
-            this.closeBase[6] = lineNo;
-            var cmd = AppendCheckSum(this.closeBase);
+            var cmd = (byte[])this.closeBase.Clone();
+            cmd[6] = lineNo;
+            cmd = AppendCheckSum(cmd);
             this.Write(cmd);
         }
 

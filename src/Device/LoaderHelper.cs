@@ -17,7 +17,7 @@ namespace GallaNix.Device
         public void SetMaxVoltage(double maxVoltage)
         {
             // Values are rounded to 3 decimals before being sent as text commands ending in ';'.
-            this.Write($"LIMit:VOLtage:HIGH {System.Math.Round(maxVoltage, 3)};");
+            this.Write(System.FormattableString.Invariant($"LIMit:VOLtage:HIGH {System.Math.Round(maxVoltage, 3)};"));
         }
 
         public double GetMaxVoltage()
@@ -30,7 +30,7 @@ namespace GallaNix.Device
 
         public void SetMinVoltage(double minVoltage)
         {
-            this.Write($"LIMit:VOLtage:LOW {System.Math.Round(minVoltage, 3)};");
+            this.Write(System.FormattableString.Invariant($"LIMit:VOLtage:LOW {System.Math.Round(minVoltage, 3)};"));
         }
 
         public double GetMinVoltage()
@@ -41,7 +41,7 @@ namespace GallaNix.Device
 
         public void SetHighVoltage(double maxVoltage)
         {
-            this.Write($"PRESet:CV:HIGH {System.Math.Round(maxVoltage, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CV:HIGH {System.Math.Round(maxVoltage, 3)};"));
         }
 
         public double GetHighVoltage()
@@ -52,7 +52,7 @@ namespace GallaNix.Device
 
         public void SetLowVoltage(double minVoltage)
         {
-            this.Write($"PRESet:CV:LOW {System.Math.Round(minVoltage, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CV:LOW {System.Math.Round(minVoltage, 3)};"));
         }
 
         public double GetLowVoltage()
@@ -63,7 +63,7 @@ namespace GallaNix.Device
 
         public void SetMaxCurrent(double maxCurrent)
         {
-            this.Write($"LIMit:CURRent:HIGH {System.Math.Round(maxCurrent, 3)};");
+            this.Write(System.FormattableString.Invariant($"LIMit:CURRent:HIGH {System.Math.Round(maxCurrent, 3)};"));
         }
 
         public double GetMaxCurrent()
@@ -74,7 +74,7 @@ namespace GallaNix.Device
 
         public void SetMinCurrent(double minCurrent)
         {
-            this.Write($"LIMit:CURRent:LOW {System.Math.Round(minCurrent, 3)};");
+            this.Write(System.FormattableString.Invariant($"LIMit:CURRent:LOW {System.Math.Round(minCurrent, 3)};"));
         }
 
         public double GetMinCurrent()
@@ -86,7 +86,7 @@ namespace GallaNix.Device
 
         public void SetHighCurrent(double highCurrent)
         {
-            this.Write($"PRESet:CC:HIGH {System.Math.Round(highCurrent, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CC:HIGH {System.Math.Round(highCurrent, 3)};"));
         }
 
         public double GetHighCurrent()
@@ -97,7 +97,7 @@ namespace GallaNix.Device
 
         public void SetLowCurrent(double lowCurrent)
         {
-            this.Write($"PRESet:CC:LOW {System.Math.Round(lowCurrent, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CC:LOW {System.Math.Round(lowCurrent, 3)};"));
         }
 
         public double GetLowCurrent()
@@ -108,7 +108,7 @@ namespace GallaNix.Device
 
         public void SetHighRes(double highRes)
         {
-            this.Write($"PRESet:CR:HIGH {System.Math.Round(highRes, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CR:HIGH {System.Math.Round(highRes, 3)};"));
         }
 
         public double GetHighRes()
@@ -119,7 +119,7 @@ namespace GallaNix.Device
 
         public void SetLowRes(double lowRes)
         {
-            this.Write($"PRESet:CR:LOW {System.Math.Round(lowRes, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CR:LOW {System.Math.Round(lowRes, 3)};"));
         }
 
         public double GetLowRes()
@@ -130,7 +130,7 @@ namespace GallaNix.Device
 
         public void SetMaxPower(double maxPower)
         {
-            this.Write($"LIMit:POWer:HIGH {System.Math.Round(maxPower, 3)};");
+            this.Write(System.FormattableString.Invariant($"LIMit:POWer:HIGH {System.Math.Round(maxPower, 3)};"));
         }
 
         public double GetMaxPower()
@@ -141,7 +141,7 @@ namespace GallaNix.Device
 
         public void SetMinPower(double minPower)
         {
-            this.Write($"LIMit:POWer:LOW {System.Math.Round(minPower, 3)};");
+            this.Write(System.FormattableString.Invariant($"LIMit:POWer:LOW {System.Math.Round(minPower, 3)};"));
         }
 
         public double GetMinPower()
@@ -152,7 +152,7 @@ namespace GallaNix.Device
 
         public void SetHighPower(double highPower)
         {
-            this.Write($"PRESet:CP:HIGH {System.Math.Round(highPower, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CP:HIGH {System.Math.Round(highPower, 3)};"));
         }
 
         public double GetHighPower()
@@ -163,7 +163,7 @@ namespace GallaNix.Device
 
         public void SetLowPower(double lowPower)
         {
-            this.Write($"PRESet:CP:LOW {System.Math.Round(lowPower, 3)};");
+            this.Write(System.FormattableString.Invariant($"PRESet:CP:LOW {System.Math.Round(lowPower, 3)};"));
         }
 
         public double GetLowPower()

@@ -49,12 +49,13 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseFunction(byte funcCode)
         {
-            // The template array is a shared field that is changed in place, so two calls running
-            // at once on one instance can send each other's function code.
-            closeBase[2] = funcCode;
+            // Each call fills a copy of the shared template, so two calls running at once on one
+            // instance cannot send each other's function code.
+            var frame = (byte[])closeBase.Clone();
+            frame[2] = funcCode;
             // The reply is 6 bytes long, and byte 4 is 1 when the meter accepted the command. A
             // missing or short reply counts as failure.
-            var res = Query(closeBase, 6);
+            var res = Query(frame, 6);
             if (res == null || res.Length != 6) return false;
             return res[4] == 1;
         }
@@ -66,8 +67,9 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenFunction(byte funcCode)
         {
-            openBase[2] = funcCode;
-            var res = Query(openBase, 6);
+            var frame = (byte[])openBase.Clone();
+            frame[2] = funcCode;
+            var res = Query(frame, 6);
             if (res == null || res.Length != 6) return false;
             return res[4] == 1;
         }
@@ -80,17 +82,18 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetValue(byte funcCode, float value)
         {
-            writeBase[2] = funcCode;
+            var frame = (byte[])writeBase.Clone();
+            frame[2] = funcCode;
             // Byte order is reversed while copying, so a little-endian ToBytes result goes out
             // most significant byte first. For 1.0f (00 00 80 3F) the frame carries 3F 80 00 00.
             var bytes = value.ToBytes();
-            writeBase[4] = bytes[3];
-            writeBase[5] = bytes[2];
-            writeBase[6] = bytes[1];
-            writeBase[7] = bytes[0];
+            frame[4] = bytes[3];
+            frame[5] = bytes[2];
+            frame[6] = bytes[1];
+            frame[7] = bytes[0];
             // A write reply has the same 6-byte shape as open and close replies, with the
             // acknowledge flag in byte 4.
-            var res = Query(writeBase, 6);
+            var res = Query(frame, 6);
             if (res == null || res.Length != 6) return false;
             return res[4] == 1;
         }
@@ -102,10 +105,11 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetValue(byte funcCode)
         {
-            readBase[2] = funcCode;
+            var frame = (byte[])readBase.Clone();
+            frame[2] = funcCode;
             // A read reply is 10 bytes long, and the float sits in bytes 5 to 8, most significant
             // byte first.
-            var res = Query(readBase, 10);
+            var res = Query(frame, 10);
             // NaN, not 0, marks a failed read so that callers can tell it apart from a real zero
             // reading.
             if (res == null || res.Length != 10) return float.NaN;

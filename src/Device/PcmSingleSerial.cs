@@ -100,7 +100,7 @@ namespace GallaNix.Device
                 byte[] data = ReadBytes();
                 // The reply must hold the flag in byte 4 and four value bytes starting at byte 5.
                 // On failure the result is 0, which cannot be told apart from a real zero reading.
-                if (data != null && data.Length >= 5 && data[4] == 1)
+                if (data != null && data.Length >= 9 && data[4] == 1)
                 {
                     byte[] send1 = new byte[4];
                     Array.Copy(data, 5, send1, 0, 4);
@@ -192,7 +192,7 @@ namespace GallaNix.Device
                 byte[] send = { 0xf0, 0x06, 0x34, 0x00, 0x00, 0x0d };
                 Write(send);
                 byte[] data = ReadBytes();
-                if (data != null && data.Length >= 5 && data[4] == 1)
+                if (data != null && data.Length >= 9 && data[4] == 1)
                 {
                     byte[] send1 = new byte[4];
                     Array.Copy(data, 5, send1, 0, 4);
@@ -275,7 +275,7 @@ namespace GallaNix.Device
                 byte[] send = { 0xf0, 0x06, 0x36, 0x00, 0x00, 0x0d };
                 Write(send);
                 byte[] data = ReadBytes();
-                if (data != null && data.Length >= 5 && data[4] == 1)
+                if (data != null && data.Length >= 9 && data[4] == 1)
                 {
                     byte[] send1 = new byte[4];
                     Array.Copy(data, 5, send1, 0, 4);

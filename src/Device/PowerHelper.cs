@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GallaNix.Extensions;
 
 namespace GallaNix.Device
@@ -130,9 +131,9 @@ namespace GallaNix.Device
         /// <returns></returns>
         public void SetVoltage(double value)
         {
-            // The value is rounded to 3 decimals before being formatted. ToString uses the current
-            // culture, so the decimal separator follows the system locale.
-            SetValues("VOLT", Math.Round(value, 3).ToString());
+            // The value is rounded to 3 decimals before being formatted. ToString uses the invariant
+            // culture, so the decimal separator is always a point, whatever the system locale.
+            SetValues("VOLT", Math.Round(value, 3).ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -159,7 +160,7 @@ namespace GallaNix.Device
         public void SetMaxVoltage(double value, string unit = "V")
         {
             // A unit suffix is appended with no space, so 12.5 becomes "12.5V".
-            SetValues("VOLT:PROT", $"{Math.Round(value, 3)}{unit}");
+            SetValues("VOLT:PROT", FormattableString.Invariant($"{Math.Round(value, 3)}{unit}"));
         }
 
         /// <summary>
@@ -176,7 +177,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public void SetCurrent(double value)
         {
-            SetValues("CURR", Math.Round(value, 3).ToString());
+            SetValues("CURR", Math.Round(value, 3).ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -202,7 +203,7 @@ namespace GallaNix.Device
         /// </summary>
         public void SetMaxCurrent(double value)
         {
-            SetValues("CURR:PROT", Math.Round(value, 3).ToString());
+            SetValues("CURR:PROT", Math.Round(value, 3).ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -130,7 +130,7 @@ namespace GallaNix.Device
                 // The first reply byte is the block length N. The PEC sits right after the N data
                 // bytes, at index N+1.
                 int bytesLength = _bytesData[0];
-                if (_bytesData.Length < bytesLength + 1) return null;
+                if (_bytesData.Length < bytesLength + 2) return null;
                 byte[] data = new byte[bytesLength + 1 + 2 + 1];
                 data[0] = WriteSlaveAddr[1];
                 data[1] = BlockRegAddr[1];

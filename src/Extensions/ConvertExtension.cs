@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using GallaNix.Service;
@@ -759,14 +760,14 @@ public static class ConvertExtension
             {
                 string[] arr = str.Split('E');
                 string arrSub = arr[0];
-                double c = Convert.ToDouble(arrSub);
+                double c = Convert.ToDouble(arrSub, CultureInfo.InvariantCulture);
                 string arrSub1 = arr[1];
-                double d2 = Convert.ToInt32(arrSub1);
+                double d2 = Convert.ToInt32(arrSub1, CultureInfo.InvariantCulture);
                 d = Math.Pow(10, d2) * c;
             }
             else
             {
-                d = Convert.ToDouble(str);
+                d = Convert.ToDouble(str, CultureInfo.InvariantCulture);
             }
 
             return Math.Round(d, roundNum);

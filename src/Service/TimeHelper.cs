@@ -5,6 +5,7 @@ namespace GallaNix.Service
 {
     public class TimeHelper
     {
+        [ThreadStatic]
         private static DateTime time = DateTime.MinValue;
         /// <summary>
         /// 取当前时间到此刻的时间间隔
@@ -16,7 +17,7 @@ namespace GallaNix.Service
             do
             {
                 long tick = DateTime.Now.Subtract(time).Ticks;
-                if (tick >= minSec * 10000)
+                if (tick >= minSec * 10000L)
                 {
                     return tick;
                 }

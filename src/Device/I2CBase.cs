@@ -24,7 +24,7 @@ namespace GallaNix.Device
 
         public abstract bool WriteBytes(byte addr, byte[] data);
 
-        public abstract byte[] ReadWord(byte adder);
+        public abstract byte[] ReadWord(byte addr);
 
         public abstract bool WriteWord(byte addr, byte[] data);
 
@@ -57,9 +57,9 @@ namespace GallaNix.Device
             }
         }
 
-        private void OnDataArrived(byte[] vs)
+        private void OnDataArrived(byte[] data)
         {
-            DataArrived?.Invoke(this, vs);
+            DataArrived?.Invoke(this, data);
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace GallaNix.Device
         /// When data is null, length gives the number of bytes to read back and no payload is
         /// copied; the frame still has room for that many bytes.
         /// </summary>
-        public void Write(byte[] SlaveAdr, byte[] regAddr, byte[] data, int length = 0, int delayTime = 5)
+        public void Write(byte[] slaveAddr, byte[] regAddr, byte[] data, int length = 0, int delayTime = 5)
         {
             lock (writeLock)
             {
@@ -118,8 +118,8 @@ namespace GallaNix.Device
 
                 var cmdData = new byte[dataLen + 8];
                 cmdData[0] = 0xAA;
-                cmdData[1] = SlaveAdr[0];
-                cmdData[2] = SlaveAdr[1];
+                cmdData[1] = slaveAddr[0];
+                cmdData[2] = slaveAddr[1];
                 cmdData[3] = regAddr[0];
                 cmdData[4] = regAddr[1];
                 // ToBytes appears to be little-endian, so bytes are swapped here to send the
@@ -140,7 +140,7 @@ namespace GallaNix.Device
         /// <summary>
         /// Single-byte register overload; the high register byte is always 0.
         /// </summary>
-        public void Write(byte[] SlaveAdr, byte regAddr, byte[] data, int length = 0, int delayTime = 5)
+        public void Write(byte[] slaveAddr, byte regAddr, byte[] data, int length = 0, int delayTime = 5)
         {
             lock (writeLock)
             {
@@ -151,8 +151,8 @@ namespace GallaNix.Device
 
                 var cmdData = new byte[dataLen + 8];
                 cmdData[0] = 0xAA;
-                cmdData[1] = SlaveAdr[0];
-                cmdData[2] = SlaveAdr[1];
+                cmdData[1] = slaveAddr[0];
+                cmdData[2] = slaveAddr[1];
                 cmdData[3] = 0x00;
                 cmdData[4] = regAddr;
                 cmdData[5] = dataLenBytes[1];
@@ -180,11 +180,11 @@ namespace GallaNix.Device
             return readBytes != null && readBytes[0] == 0x79;
         }
 
-        protected static void Delay(int minSec)
+        protected static void Delay(int milliseconds)
         {
-            if (minSec < 0) return;
+            if (milliseconds < 0) return;
             var tick = DateTime.Now;
-            while (DateTime.Now - tick < TimeSpan.FromMilliseconds(minSec)) Thread.Sleep(1);
+            while (DateTime.Now - tick < TimeSpan.FromMilliseconds(milliseconds)) Thread.Sleep(1);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace GallaNix.Device
     /// </summary>
     public class I2CHelper : I2CBase
     {
-        private readonly byte[] chcekRegAddr = new byte[] { 0x00, 0x60 };
+        private readonly byte[] checkRegAddr = new byte[] { 0x00, 0x60 };
         public override byte[] BlockRegAddr { get; set; } = { 0x00, 0x3E };
         public override byte[] WriteSlaveAddr { get; set; } = { 0x00, 0xAA };
         public override byte[] ReadSlaveAddr { get; set; } = { 0x00, 0xAB };
@@ -113,7 +113,7 @@ namespace GallaNix.Device
             // The length sent with the checksum is the payload plus 4, e.g. 32 data bytes give 36.
             var sendLen = (byte)(dataLen + 4);
             var chkData = new byte[] { sum, sendLen };
-            this.Write(this.WriteSlaveAddr, this.chcekRegAddr, chkData);
+            this.Write(this.WriteSlaveAddr, this.checkRegAddr, chkData);
             return true;
         }
     }

@@ -176,10 +176,10 @@ namespace GallaNix.Device
         /// <summary>
         /// 设置电子负载开关
         /// </summary>
-        /// <param name="stastus"></param>
-        public void SetLoadStatus(DeviceStatus stastus)
+        /// <param name="status"></param>
+        public void SetLoadStatus(DeviceStatus status)
         {
-            if (stastus == DeviceStatus.ON)
+            if (status == DeviceStatus.ON)
             {
                 this.Write("LOAD ON;");
             }

@@ -39,7 +39,7 @@ namespace GallaNix.Device
         /// 测量用户设备
         /// </summary>
         /// <param name="name"></param>
-        private string MeassureValues(string name)
+        private string MeasureValues(string name)
         {
             // MEAS queries return the measured output, unlike the bare queries, which return the
             // programmed setpoint.
@@ -151,7 +151,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public double GetRealVoltage()
         {
-            return MeassureValues("VOLT").DataStandardize(3);
+            return MeasureValues("VOLT").DataStandardize(3);
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public double GetRealCurrent()
         {
-            return MeassureValues("CURR").DataStandardize(3);
+            return MeasureValues("CURR").DataStandardize(3);
         }
 
         /// <summary>

@@ -10,14 +10,14 @@ namespace GallaNix.Service
         /// <summary>
         /// 取当前时间到此刻的时间间隔
         /// </summary>
-        /// <param name="minSec"> 毫秒值 </param>
-        public static long Delay(int minSec)
+        /// <param name="milliseconds"> 毫秒值 </param>
+        public static long Delay(int milliseconds)
         {
             time = DateTime.Now;
             do
             {
                 long tick = DateTime.Now.Subtract(time).Ticks;
-                if (tick >= minSec * 10000L)
+                if (tick >= milliseconds * 10000L)
                 {
                     return tick;
                 }

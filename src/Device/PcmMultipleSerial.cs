@@ -14,22 +14,22 @@ namespace GallaNix.Device
         /// <summary>
         /// 第一个为功能码
         /// </summary>
-        private readonly byte[] closeBase = new byte[] { 0xdb, 0x05, 0x01, 0x00, 0x0D };
+        private readonly byte[] closeBase = new byte[] { 0xdb, 0x05, 0x01, OperationCodes.CloseFunction, 0x0D };
 
         /// <summary>
         /// 第一个为功能码
         /// </summary>
-        private readonly byte[] openBase = new byte[] { 0xdb, 0x05, 0x01, 0x01, 0x0D };
+        private readonly byte[] openBase = new byte[] { 0xdb, 0x05, 0x01, OperationCodes.OpenFunction, 0x0D };
 
         /// <summary>
         /// 设置功率两个为功能码  第三个第四个第五个第六个
         /// </summary>
-        private readonly byte[] writeBase = new byte[] { 0xdb, 0x09, 0x01, 0x02, 0x00, 0x00, 0x00, 0x00, 0x0D };
+        private readonly byte[] writeBase = new byte[] { 0xdb, 0x09, 0x01, OperationCodes.WriteValue, 0x00, 0x00, 0x00, 0x00, 0x0D };
 
         /// <summary>
         /// 第一个为功能码
         /// </summary>
-        private readonly byte[] readBase = new byte[] { 0xdb, 0x05, 0x01, 0x03, 0x0D };
+        private readonly byte[] readBase = new byte[] { 0xdb, 0x05, 0x01, OperationCodes.ReadValue, 0x0D };
 
         /// <summary>
         /// 双口仪表_数据处理
@@ -128,7 +128,7 @@ namespace GallaNix.Device
         public bool OpenVoltageLoop01()
         {
             // Function codes 0x01 to 0x04 are voltage loops 1 to 4.
-            return OpenFunction(0x01);
+            return OpenFunction(FunctionCodes.VoltageLoop01);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenVoltageLoop02()
         {
-            return OpenFunction(0x02);
+            return OpenFunction(FunctionCodes.VoltageLoop02);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenVoltageLoop03()
         {
-            return OpenFunction(0x03);
+            return OpenFunction(FunctionCodes.VoltageLoop03);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenVoltageLoop04()
         {
-            return OpenFunction(0x04);
+            return OpenFunction(FunctionCodes.VoltageLoop04);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseVoltageLoop01()
         {
-            return CloseFunction(0x01);
+            return CloseFunction(FunctionCodes.VoltageLoop01);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseVoltageLoop02()
         {
-            return CloseFunction(0x02);
+            return CloseFunction(FunctionCodes.VoltageLoop02);
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseVoltageLoop03()
         {
-            return CloseFunction(0x03);
+            return CloseFunction(FunctionCodes.VoltageLoop03);
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseVoltageLoop04()
         {
-            return CloseFunction(0x04);
+            return CloseFunction(FunctionCodes.VoltageLoop04);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetVoltageLoop01(double value)
         {
-            return SetValue(0x01, (float)value);
+            return SetValue(FunctionCodes.VoltageLoop01, (float)value);
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetVoltageLoop02(double value)
         {
-            return SetValue(0x02, (float)value);
+            return SetValue(FunctionCodes.VoltageLoop02, (float)value);
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetVoltageLoop03(double value)
         {
-            return SetValue(0x03, (float)value);
+            return SetValue(FunctionCodes.VoltageLoop03, (float)value);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetVoltageLoop04(double value)
         {
-            return SetValue(0x04, (float)value);
+            return SetValue(FunctionCodes.VoltageLoop04, (float)value);
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetVoltageLoop01()
         {
-            return GetValue(0x01);
+            return GetValue(FunctionCodes.VoltageLoop01);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetVoltageLoop02()
         {
-            return GetValue(0x02);
+            return GetValue(FunctionCodes.VoltageLoop02);
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetVoltageLoop03()
         {
-            return GetValue(0x03);
+            return GetValue(FunctionCodes.VoltageLoop03);
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetVoltageLoop04()
         {
-            return GetValue(0x04);
+            return GetValue(FunctionCodes.VoltageLoop04);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace GallaNix.Device
         public bool OpenHighVoltageLoop01()
         {
             // Function codes 0x05 to 0x08 are high-voltage loops 1 to 4.
-            return OpenFunction(0x05);
+            return OpenFunction(FunctionCodes.VoltageLoaderLoop01);
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenHighVoltageLoop02()
         {
-            return OpenFunction(0x06);
+            return OpenFunction(FunctionCodes.VoltageLoaderLoop02);
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenHighVoltageLoop03()
         {
-            return OpenFunction(0x07);
+            return OpenFunction(FunctionCodes.VoltageLoaderLoop03);
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenHighVoltageLoop04()
         {
-            return OpenFunction(0x08);
+            return OpenFunction(FunctionCodes.VoltageLoderLoop04);
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseHighVoltageLoop01()
         {
-            return CloseFunction(0x05);
+            return CloseFunction(FunctionCodes.VoltageLoaderLoop01);
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseHighVoltageLoop02()
         {
-            return CloseFunction(0x06);
+            return CloseFunction(FunctionCodes.VoltageLoaderLoop02);
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseHighVoltageLoop03()
         {
-            return CloseFunction(0x07);
+            return CloseFunction(FunctionCodes.VoltageLoaderLoop03);
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseHighVoltageLoop04()
         {
-            return CloseFunction(0x08);
+            return CloseFunction(FunctionCodes.VoltageLoderLoop04);
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetHighVoltageValueLoop01(double value)
         {
-            return SetValue(0x05, (float)value);
+            return SetValue(FunctionCodes.VoltageLoaderLoop01, (float)value);
         }
 
         /// <summary>
@@ -354,7 +354,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetHighVoltageValueLoop02(double value)
         {
-            return SetValue(0x06, (float)value);
+            return SetValue(FunctionCodes.VoltageLoaderLoop02, (float)value);
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetHighVoltageValueLoop03(double value)
         {
-            return SetValue(0x07, (float)value);
+            return SetValue(FunctionCodes.VoltageLoaderLoop03, (float)value);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool SetHighVoltageValueLoop04(double value)
         {
-            return SetValue(0x08, (float)value);
+            return SetValue(FunctionCodes.VoltageLoderLoop04, (float)value);
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetHighVoltageValueLoop01()
         {
-            return GetValue(0x05);
+            return GetValue(FunctionCodes.VoltageLoaderLoop01);
         }
 
         /// <summary>
@@ -390,7 +390,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetHighVoltageValueLoop02()
         {
-            return GetValue(0x06);
+            return GetValue(FunctionCodes.VoltageLoaderLoop02);
         }
 
         /// <summary>
@@ -399,7 +399,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetHighVoltageValueLoop03()
         {
-            return GetValue(0x07);
+            return GetValue(FunctionCodes.VoltageLoaderLoop03);
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetHighVoltageValueLoop04()
         {
-            return GetValue(0x08);
+            return GetValue(FunctionCodes.VoltageLoderLoop04);
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace GallaNix.Device
         public bool OpenLowCurrentCharge()
         {
             // Function codes 0x09 to 0x0b are the low, middle and high charge-current ranges.
-            return OpenFunction(0x09);
+            return OpenFunction(FunctionCodes.LowCurrentCharge);
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenMidCurrentCharge()
         {
-            return OpenFunction(0x0a);
+            return OpenFunction(FunctionCodes.MidCurrentCharge);
         }
 
         /// <summary>
@@ -436,7 +436,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenHighCurrentCharge()
         {
-            return OpenFunction(0x0b);
+            return OpenFunction(FunctionCodes.HighCurrentCharge);
         }
 
         /// <summary>
@@ -445,7 +445,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseLowCurrentCharge()
         {
-            return CloseFunction(0x09);
+            return CloseFunction(FunctionCodes.LowCurrentCharge);
         }
 
         /// <summary>
@@ -454,7 +454,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseMidCurrentCharge()
         {
-            return CloseFunction(0x0a);
+            return CloseFunction(FunctionCodes.MidCurrentCharge);
         }
 
         /// <summary>
@@ -463,7 +463,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseHighCurrentCharge()
         {
-            return CloseFunction(0x0b);
+            return CloseFunction(FunctionCodes.HighCurrentCharge);
         }
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace GallaNix.Device
                 Service.NoticeBoxService.ShowError("设置高低档充电电流范围错误，该值应该小于4！");
                 return false;
             }
-            return SetValue(0x09, (float)value);
+            return SetValue(FunctionCodes.LowCurrentCharge, (float)value);
         }
 
         /// <summary>
@@ -495,7 +495,7 @@ namespace GallaNix.Device
                 Service.NoticeBoxService.ShowError("设置中档充电电流范围错误，该值应该小于18！");
                 return false;
             }
-            return SetValue(0x0a, (float)value);
+            return SetValue(FunctionCodes.MidCurrentCharge, (float)value);
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace GallaNix.Device
                 Service.NoticeBoxService.ShowError("设置高档充电电流范围错误，该值应该小于45！");
                 return false;
             }
-            return SetValue(0x0b, (float)value);
+            return SetValue(FunctionCodes.HighCurrentCharge, (float)value);
         }
 
         /// <summary>
@@ -519,7 +519,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetLowChargeCurrent()
         {
-            return GetValue(0x09);
+            return GetValue(FunctionCodes.LowCurrentCharge);
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetMidChargeCurrent()
         {
-            return GetValue(0x0a);
+            return GetValue(FunctionCodes.MidCurrentCharge);
         }
 
         /// <summary>
@@ -537,7 +537,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetHighChargeCurrent()
         {
-            return GetValue(0x0b);
+            return GetValue(FunctionCodes.HighCurrentCharge);
         }
 
         /// <summary>
@@ -547,7 +547,7 @@ namespace GallaNix.Device
         public bool OpenLowCurrentDischarge()
         {
             // Function codes 0x0c to 0x0e are the low, middle and high discharge-current ranges.
-            return OpenFunction(0x0c);
+            return OpenFunction(FunctionCodes.LowCurrentDischarge);
         }
 
         /// <summary>
@@ -556,7 +556,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenMidCurrentDischarge()
         {
-            return OpenFunction(0x0d);
+            return OpenFunction(FunctionCodes.MidCurrentDischarge);
         }
 
         /// <summary>
@@ -565,7 +565,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool OpenHighCurrentDischarge()
         {
-            return OpenFunction(0x0e);
+            return OpenFunction(FunctionCodes.HighCurrentDischarge);
         }
 
         /// <summary>
@@ -574,7 +574,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseLowCurrentDischarge()
         {
-            return CloseFunction(0x0c);
+            return CloseFunction(FunctionCodes.LowCurrentDischarge);
         }
 
         /// <summary>
@@ -583,7 +583,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseMidCurrentDischarge()
         {
-            return CloseFunction(0x0d);
+            return CloseFunction(FunctionCodes.MidCurrentDischarge);
         }
 
         /// <summary>
@@ -592,7 +592,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public bool CloseHighCurrentDischarge()
         {
-            return CloseFunction(0x0e);
+            return CloseFunction(FunctionCodes.HighCurrentDischarge);
         }
 
         /// <summary>
@@ -607,7 +607,7 @@ namespace GallaNix.Device
                 Service.NoticeBoxService.ShowError("设置低档放电电流范围错误，该值应该小于4！");
                 return false;
             }
-            return SetValue(0x0c, (float)value);
+            return SetValue(FunctionCodes.LowCurrentDischarge, (float)value);
         }
 
         /// <summary>
@@ -621,7 +621,7 @@ namespace GallaNix.Device
                 Service.NoticeBoxService.ShowError("设置中档放电电流范围错误，该值应该小于18！");
                 return false;
             }
-            return SetValue(0x0d, (float)value);
+            return SetValue(FunctionCodes.MidCurrentDischarge, (float)value);
         }
 
         /// <summary>
@@ -635,7 +635,7 @@ namespace GallaNix.Device
                 Service.NoticeBoxService.ShowError("设置高档放电电流范围错误，该值应该小于45！");
                 return false;
             }
-            return SetValue(0x0e, (float)value);
+            return SetValue(FunctionCodes.HighCurrentDischarge, (float)value);
         }
 
         /// <summary>
@@ -644,7 +644,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetLowDischargeCurrent()
         {
-            return GetValue(0x0c);
+            return GetValue(FunctionCodes.LowCurrentDischarge);
         }
 
         /// <summary>
@@ -653,7 +653,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetMidDischargeCurrent()
         {
-            return GetValue(0x0d);
+            return GetValue(FunctionCodes.MidCurrentDischarge);
         }
 
         /// <summary>
@@ -662,7 +662,7 @@ namespace GallaNix.Device
         /// <returns></returns>
         public float GetHighDischargeCurrent()
         {
-            return GetValue(0x0e);
+            return GetValue(FunctionCodes.HighCurrentDischarge);
         }
     }
 }

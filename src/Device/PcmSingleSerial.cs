@@ -102,10 +102,10 @@ namespace GallaNix.Device
                 // On failure the result is 0, which cannot be told apart from a real zero reading.
                 if (data != null && data.Length >= 9 && data[4] == 1)
                 {
-                    byte[] send1 = new byte[4];
-                    Array.Copy(data, 5, send1, 0, 4);
+                    byte[] valueBytes = new byte[4];
+                    Array.Copy(data, 5, valueBytes, 0, 4);
                     // The value is rounded to 5 decimals.
-                    return (float)Math.Round(send1.BytesReverse().ToFloat(), 5);
+                    return (float)Math.Round(valueBytes.BytesReverse().ToFloat(), 5);
                 }
                 return 0;
             }
@@ -164,8 +164,8 @@ namespace GallaNix.Device
                                      0x0d
                 };
                 Write(sendData);
-                send = ReadBytes();
-                if (send != null && send.Length >= 5 && send[4] == 1)
+                byte[] data = ReadBytes();
+                if (data != null && data.Length >= 5 && data[4] == 1)
                 {
                     isDischarging = false;
                     isCharging = true;
@@ -194,9 +194,9 @@ namespace GallaNix.Device
                 byte[] data = ReadBytes();
                 if (data != null && data.Length >= 9 && data[4] == 1)
                 {
-                    byte[] send1 = new byte[4];
-                    Array.Copy(data, 5, send1, 0, 4);
-                    return (float)Math.Round(send1.BytesReverse().ToFloat(), 5);
+                    byte[] valueBytes = new byte[4];
+                    Array.Copy(data, 5, valueBytes, 0, 4);
+                    return (float)Math.Round(valueBytes.BytesReverse().ToFloat(), 5);
                 }
                 return 0;
             }
@@ -247,8 +247,8 @@ namespace GallaNix.Device
                                      0x0d
                 };
                 Write(sendData);
-                send = ReadBytes();
-                if (send != null && send.Length >= 5 && send[4] == 1)
+                byte[] data = ReadBytes();
+                if (data != null && data.Length >= 5 && data[4] == 1)
                 {
                     isDischarging = true;
                     isCharging = false;
@@ -277,9 +277,9 @@ namespace GallaNix.Device
                 byte[] data = ReadBytes();
                 if (data != null && data.Length >= 9 && data[4] == 1)
                 {
-                    byte[] send1 = new byte[4];
-                    Array.Copy(data, 5, send1, 0, 4);
-                    return (float)Math.Round(send1.BytesReverse().ToFloat(), 5);
+                    byte[] valueBytes = new byte[4];
+                    Array.Copy(data, 5, valueBytes, 0, 4);
+                    return (float)Math.Round(valueBytes.BytesReverse().ToFloat(), 5);
                 }
                 return 0;
             }

@@ -82,12 +82,12 @@ namespace GallaNix.Device
                 buffer[0] = WriteSlaveAddr[1];
                 buffer[1] = register;
                 Array.Copy(data, 0, buffer, 2, dataLength);
-                byte cRCData = buffer.GetCrc8();
+                byte crcData = buffer.GetCrc8();
 
-                byte[] data2 = new byte[dataLength + 1];
-                Array.Copy(data, 0, data2, 0, dataLength);
-                data2[dataLength] = cRCData;
-                Write(WriteSlaveAddr, register, data2);
+                byte[] sendData = new byte[dataLength + 1];
+                Array.Copy(data, 0, sendData, 0, dataLength);
+                sendData[dataLength] = crcData;
+                Write(WriteSlaveAddr, register, sendData);
                 return true;
             }
             catch (Exception ex)
@@ -118,32 +118,32 @@ namespace GallaNix.Device
                 // A block access first writes the 2-byte subcommand into the block register. The
                 // subcommand goes low byte first, and the leading 0x02 is its byte count.
                 byte[] bytesTemp = new byte[] { WriteSlaveAddr[1], BlockRegAddr[1], 0x02, blockAddr[1], blockAddr[0] };
-                var cRCData = bytesTemp.GetCrc8();
-                bytesTemp = new byte[4] { 0x02, blockAddr[1], blockAddr[0], cRCData };
+                var crcData = bytesTemp.GetCrc8();
+                bytesTemp = new byte[4] { 0x02, blockAddr[1], blockAddr[0], crcData };
                 Write(WriteSlaveAddr, BlockRegAddr, bytesTemp);//写，地址、数据
                 // The short pause gives the device time to prepare the block before it is read
                 // back.
                 System.Threading.Thread.Sleep(10);
                 Write(ReadSlaveAddr, BlockRegAddr, null, 36, 1);//读
-                var _bytesData = Read(36);
-                if (_bytesData == null || _bytesData.Length < 1) return null;
+                var rData = Read(36);
+                if (rData == null || rData.Length < 1) return null;
                 // The first reply byte is the block length N. The PEC sits right after the N data
                 // bytes, at index N+1.
-                int bytesLength = _bytesData[0];
-                if (_bytesData.Length < bytesLength + 2) return null;
+                int bytesLength = rData[0];
+                if (rData.Length < bytesLength + 2) return null;
                 byte[] data = new byte[bytesLength + 1 + 2 + 1];
                 data[0] = WriteSlaveAddr[1];
                 data[1] = BlockRegAddr[1];
                 data[2] = ReadSlaveAddr[1];
-                Array.Copy(_bytesData, 0, data, 3, bytesLength + 1);
-                byte crcData = data.GetCrc8();
-                byte rcrc = _bytesData[bytesLength + 1];
-                if (crcData == rcrc)
+                Array.Copy(rData, 0, data, 3, bytesLength + 1);
+                byte blockCrc = data.GetCrc8();
+                byte rCrc = rData[bytesLength + 1];
+                if (blockCrc == rCrc)
                 {
                     // The first two block bytes echo the subcommand and are dropped. For N=6 the
                     // result holds the 4 bytes at indices 3 to 6.
                     byte[] resultData = new byte[bytesLength - 2];
-                    Array.Copy(_bytesData, 3, resultData, 0, resultData.Length);
+                    Array.Copy(rData, 3, resultData, 0, resultData.Length);
                     return resultData;
                 }
                 else
@@ -173,11 +173,11 @@ namespace GallaNix.Device
                 temp[3] = blockAddr[1];
                 temp[4] = blockAddr[0];
                 if (data != null && data.Length > 0) Array.Copy(data, 0, temp, 5, dataLength);
-                byte cRCData = temp.GetCrc8();
-                byte[] data2 = new byte[dataLength + 1 + 2 + 1];
-                Array.Copy(temp, 2, data2, 0, dataLength + 1 + 2);
-                data2[dataLength + 3] = cRCData;
-                Write(WriteSlaveAddr, BlockRegAddr, data2);
+                byte crcData = temp.GetCrc8();
+                byte[] sendData = new byte[dataLength + 1 + 2 + 1];
+                Array.Copy(temp, 2, sendData, 0, dataLength + 1 + 2);
+                sendData[dataLength + 3] = crcData;
+                Write(WriteSlaveAddr, BlockRegAddr, sendData);
                 return true;
             }
             catch (Exception ex)

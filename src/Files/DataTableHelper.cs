@@ -20,11 +20,11 @@ namespace GallaNix.Files
         public static DataTable ToDataTable<T>(this IEnumerable<T> data)
         {
             PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(typeof(T));
-            DataTable data2 = new DataTable();
+            DataTable dataTable = new DataTable();
             for (int i = 0; i < properties.Count; i++)
             {
                 PropertyDescriptor propertyDescriptor = properties[i];
-                data2.Columns.Add(propertyDescriptor.Name, Nullable.GetUnderlyingType(propertyDescriptor.PropertyType) ?? propertyDescriptor.PropertyType);
+                dataTable.Columns.Add(propertyDescriptor.Name, Nullable.GetUnderlyingType(propertyDescriptor.PropertyType) ?? propertyDescriptor.PropertyType);
             }
 
             object[] dataRows = new object[properties.Count];
@@ -38,10 +38,10 @@ namespace GallaNix.Files
                     }
                 }
 
-                data2.Rows.Add(dataRows);
+                dataTable.Rows.Add(dataRows);
             }
 
-            return data2;
+            return dataTable;
         }
 
 
@@ -57,8 +57,8 @@ namespace GallaNix.Files
                 DataTable dataTable = new DataTable();
                 using StreamReader streamReader = new StreamReader(fileName);
                 using CsvParser parser = new CsvParser(streamReader, new CsvConfiguration(CultureInfo.InvariantCulture) { BadDataFound = null });
-                string[] array = null;
-                bool flag = true;
+                string[] record = null;
+                bool isHeader = true;
                 while (true)
                 {
                     if (!parser.Read())
@@ -67,20 +67,19 @@ namespace GallaNix.Files
                         break;
                     }
 
-                    array = parser.Record;
-                    if (flag)
+                    record = parser.Record;
+                    if (isHeader)
                     {
-                        string[] array2 = array;
-                        foreach (string columnName in array2)
+                        foreach (string columnName in record)
                         {
                             dataTable.Columns.Add(columnName);
                         }
 
-                        flag = false;
+                        isHeader = false;
                     }
-                    else if (dataTable.Columns.Count == array.Length)
+                    else if (dataTable.Columns.Count == record.Length)
                     {
-                        dataTable.Rows.Add(array);
+                        dataTable.Rows.Add(record);
                     }
 
                     Thread.Sleep(0);
@@ -105,8 +104,8 @@ namespace GallaNix.Files
             try
             {
                 using StreamReader reader = new StreamReader(fileName);
-                using CsvReader reader2 = new CsvReader(reader, CultureInfo.InvariantCulture);
-                return reader2.GetRecords<T>().ToList();
+                using CsvReader csv = new CsvReader(reader, CultureInfo.InvariantCulture);
+                return csv.GetRecords<T>().ToList();
             }
             catch (Exception ex)
             {
@@ -134,9 +133,8 @@ namespace GallaNix.Files
             try
             {
                 int count = table.Columns.Count; // 得到列的数量
-                int rows = table.Rows.Count;  //行数量
 
-                StreamWriter str = new StreamWriter(fileName, true, Encoding.UTF8);
+                StreamWriter writer = new StreamWriter(fileName, true, Encoding.UTF8);
                 StringBuilder strb = new StringBuilder();
                 for (int i = 0; i < count && !hasHeader; i++)  //写列名
                 {
@@ -164,10 +162,10 @@ namespace GallaNix.Files
                         }
                     }
                 }
-                str.Write(strb.ToString());
+                writer.Write(strb.ToString());
                 strb.Clear();
-                str.Close();
-                str.Dispose();
+                writer.Close();
+                writer.Dispose();
 
                 File.SetAttributes(fileName, FileAttributes.ReadOnly);
             }
@@ -189,9 +187,8 @@ namespace GallaNix.Files
             try
             {
                 int count = table.Columns.Count; // 得到列的数量
-                int rowCount = table.Rows.Count;  //行数量
 
-                StreamWriter str = new StreamWriter(fileName, true, Encoding.UTF8);
+                StreamWriter writer = new StreamWriter(fileName, true, Encoding.UTF8);
                 StringBuilder strBuilder = new StringBuilder();
                 foreach (DataRow row in table.Rows)
                 {
@@ -207,10 +204,10 @@ namespace GallaNix.Files
                         }
                     }
                 }
-                str.Write(strBuilder.ToString());
+                writer.Write(strBuilder.ToString());
                 strBuilder.Clear();
-                str.Close();
-                str.Dispose();
+                writer.Close();
+                writer.Dispose();
                 File.SetAttributes(fileName, FileAttributes.ReadOnly);
             }
             catch (Exception ex)

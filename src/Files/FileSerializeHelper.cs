@@ -99,9 +99,8 @@ namespace GallaNix.Files
                     return default(T);//""  后续使用问题
                 }
                 using Stream stream = new MemoryStream(Encoding.UTF8.GetBytes(xml));
-                Type typeObj = typeof(T);
-                XmlSerializer serializer = new XmlSerializer(typeObj);
-                return serializer != null ? (T)serializer.Deserialize(stream) : default;//""  后续使用问题
+                XmlSerializer serializer = new XmlSerializer(typeof(T));
+                return (T)serializer.Deserialize(stream);
             }
             catch (Exception ex)
             {
@@ -135,9 +134,8 @@ namespace GallaNix.Files
                     return default;//""  后续使用问题
                 }
                 using Stream stream = new MemoryStream(Encoding.UTF8.GetBytes(xml));
-                Type typeObj = typeof(T);
-                XmlSerializer serializer = new XmlSerializer(typeObj);
-                return serializer != null ? (T)serializer.Deserialize(stream) : default;//""  后续使用问题
+                XmlSerializer serializer = new XmlSerializer(typeof(T));
+                return (T)serializer.Deserialize(stream);
             }
             catch (Exception ex)
             {

@@ -127,8 +127,7 @@ public static class ConvertExtension
 
         try
         {
-            byte[]? b = encoding == null ? Encoding.UTF8.GetBytes(str) : encoding.GetBytes(str);
-            return b;
+            return encoding == null ? Encoding.UTF8.GetBytes(str) : encoding.GetBytes(str);
         }
         catch (Exception ex)
         {
@@ -197,8 +196,7 @@ public static class ConvertExtension
 
         try
         {
-            string? s = encoding == null ? Encoding.UTF8.GetString(data) : encoding.GetString(data);
-            return s;
+            return encoding == null ? Encoding.UTF8.GetString(data) : encoding.GetString(data);
         }
         catch (Exception ex)
         {
@@ -522,9 +520,7 @@ public static class ConvertExtension
             return null;
         }
 
-        BitArray retData = new BitArray(bytes);
-
-        return retData;
+        return new BitArray(bytes);
     }
 
     /// <summary>
@@ -551,9 +547,7 @@ public static class ConvertExtension
     /// </summary>
     public static BitArray ToBitArray(this byte data)
     {
-        BitArray retData = new BitArray(new[] {data});
-
-        return retData;
+        return new BitArray(new[] {data});
     }
 
     /// <summary>
@@ -577,9 +571,7 @@ public static class ConvertExtension
             retArray[i] = oriArray[index + i];
         }
 
-        var retData = retArray.ToBytes();
-
-        return retData;
+        return retArray.ToBytes();
     }
 
     /// <summary>
@@ -633,9 +625,7 @@ public static class ConvertExtension
             retArray[i] = oriArray[index + i];
         }
 
-        var retData = retArray.ToByte();
-
-        return retData;
+        return retArray.ToByte();
     }
 
     /// <summary>
@@ -759,11 +749,9 @@ public static class ConvertExtension
             if (str.Contains('E'))
             {
                 string[] arr = str.Split('E');
-                string arrSub = arr[0];
-                double c = Convert.ToDouble(arrSub, CultureInfo.InvariantCulture);
-                string arrSub1 = arr[1];
-                double d2 = Convert.ToInt32(arrSub1, CultureInfo.InvariantCulture);
-                d = Math.Pow(10, d2) * c;
+                double mantissa = Convert.ToDouble(arr[0], CultureInfo.InvariantCulture);
+                double exponent = Convert.ToInt32(arr[1], CultureInfo.InvariantCulture);
+                d = Math.Pow(10, exponent) * mantissa;
             }
             else
             {

@@ -17,13 +17,13 @@ public static class SerializerExtension
 
         try
         {
-            using (var rems = new MemoryStream())
+            using (var ms = new MemoryStream())
             {
                 var bFormatter = new BinaryFormatter();
-                bFormatter.Serialize(rems, source!);
-                rems.Seek(0, SeekOrigin.Begin);
-                r = (T) bFormatter.Deserialize(rems);
-                rems.Close();
+                bFormatter.Serialize(ms, source!);
+                ms.Seek(0, SeekOrigin.Begin);
+                r = (T) bFormatter.Deserialize(ms);
+                ms.Close();
             }
 
             return r;
@@ -144,7 +144,7 @@ public static class SerializerExtension
     {
         try
         {
-            using (var ms = new MemoryStream(bytes!)!)
+            using (var ms = new MemoryStream(bytes!))
             {
                 ms.Seek(0, SeekOrigin.Begin);
                 var xz = new XmlSerializer(typeof(T));

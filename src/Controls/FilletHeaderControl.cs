@@ -24,9 +24,9 @@ namespace GallaNix.Controls
             get => (Thickness)GetValue(HeaderPaddingProperty);
             set => SetValue(HeaderPaddingProperty, value);
         }
-        public System.Windows.Controls.Orientation Orientation
+        public Orientation Orientation
         {
-            get => (System.Windows.Controls.Orientation)GetValue(OrientationProperty);
+            get => (Orientation)GetValue(OrientationProperty);
             set => SetValue(OrientationProperty, value);
         }
 

@@ -79,27 +79,27 @@ namespace GallaNix.Controls
         public CornerRadius CornerRadius
         {
             get => (CornerRadius)GetValue(CornerRadiusProperty);
-            set { if (CornerRadius == value) return; this.SetValue(CornerRadiusProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(CornerRadius))); }
+            set { if (CornerRadius == value) return; this.SetValue(CornerRadiusProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(CornerRadius))); }
         }
         public double TitleBarHeight
         {
             get => (double)GetValue(TitleBarHeightProperty);
-            set { if (TitleBarHeight == value) return; this.SetValue(TitleBarHeightProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(TitleBarHeight))); }
+            set { if (TitleBarHeight == value) return; this.SetValue(TitleBarHeightProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(TitleBarHeight))); }
         }
         public Brush TitleBarBackground
         {
             get => (Brush)GetValue(TitleBarBackgroundProperty);
-            set { if (Equals(TitleBarBackground, value)) return; this.SetValue(TitleBarBackgroundProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(TitleBarBackground))); }
+            set { if (Equals(TitleBarBackground, value)) return; this.SetValue(TitleBarBackgroundProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(TitleBarBackground))); }
         }
         public Brush TitleBarBorderBrush
         {
             get => (Brush)GetValue(TitleBarBorderBrushProperty);
-            set { if (Equals(TitleBarBorderBrush, value)) return; this.SetValue(TitleBarBorderBrushProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(TitleBarBorderBrush))); }
+            set { if (Equals(TitleBarBorderBrush, value)) return; this.SetValue(TitleBarBorderBrushProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(TitleBarBorderBrush))); }
         }
         public Thickness TitleBarBorderThickness
         {
             get => (Thickness)GetValue(TitleBarBorderThicknessProperty);
-            set { if (TitleBarBorderThickness == value) return; this.SetValue(TitleBarBorderThicknessProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(TitleBarBorderThickness))); }
+            set { if (TitleBarBorderThickness == value) return; this.SetValue(TitleBarBorderThicknessProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(TitleBarBorderThickness))); }
         }
 
 
@@ -107,45 +107,45 @@ namespace GallaNix.Controls
 
         public object MenuBar
         {
-            get => (object)GetValue(MenuBarProperty);
-            set { if (Equals(MenuBar,value)) return; this.SetValue(MenuBarProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(MenuBar))); }
+            get => GetValue(MenuBarProperty);
+            set { if (Equals(MenuBar,value)) return; this.SetValue(MenuBarProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(MenuBar))); }
         }
         public Brush MenuBarBackground
         {
             get => (Brush)GetValue(MenuBarBackgroundProperty);
-            set { if (Equals(MenuBarBackground, value)) return; this.SetValue(MenuBarBackgroundProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(MenuBarBackground))); }
+            set { if (Equals(MenuBarBackground, value)) return; this.SetValue(MenuBarBackgroundProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(MenuBarBackground))); }
         }
         public Brush MenuBarBorderBrush
         {
             get => (Brush)GetValue(MenuBarBorderBrushProperty);
-            set { if (Equals(MenuBarBorderBrush, value)) return; this.SetValue(MenuBarBorderBrushProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(MenuBarBorderBrush))); }
+            set { if (Equals(MenuBarBorderBrush, value)) return; this.SetValue(MenuBarBorderBrushProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(MenuBarBorderBrush))); }
         }
         public Thickness MenuBarBorderThickness
         {
             get => (Thickness)GetValue(MenuBarBorderThicknessProperty);
-            set { if (MenuBarBorderThickness == value) return; this.SetValue(MenuBarBorderThicknessProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(MenuBarBorderThickness))); }
+            set { if (MenuBarBorderThickness == value) return; this.SetValue(MenuBarBorderThicknessProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(MenuBarBorderThickness))); }
         }
 
 
         public object StatusBar
         {
-            get => (object)GetValue(StatusBarProperty);
-            set { if (Equals(StatusBar, value)) return; this.SetValue(StatusBarProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(StatusBar))); }
+            get => GetValue(StatusBarProperty);
+            set { if (Equals(StatusBar, value)) return; this.SetValue(StatusBarProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(StatusBar))); }
         }
         public Brush StatusBarBackground
         {
             get => (Brush)GetValue(StatusBarBackgroundProperty);
-            set { if (Equals(StatusBarBackground, value)) return; this.SetValue(StatusBarBackgroundProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(StatusBarBackground))); }
+            set { if (Equals(StatusBarBackground, value)) return; this.SetValue(StatusBarBackgroundProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(StatusBarBackground))); }
         }
         public Brush StatusBarBorderBrush
         {
             get => (Brush)GetValue(StatusBarBorderBrushProperty);
-            set { if (Equals(StatusBarBorderBrush, value)) return; this.SetValue(StatusBarBorderBrushProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(StatusBarBorderBrush))); }
+            set { if (Equals(StatusBarBorderBrush, value)) return; this.SetValue(StatusBarBorderBrushProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(StatusBarBorderBrush))); }
         }
         public Thickness StatusBarBorderThickness
         {
             get => (Thickness)GetValue(StatusBarBorderThicknessProperty);
-            set { if (StatusBarBorderThickness == value) return; this.SetValue(StatusBarBorderThicknessProperty, value); OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(StatusBarBorderThickness))); }
+            set { if (StatusBarBorderThickness == value) return; this.SetValue(StatusBarBorderThicknessProperty, value); OnPropertyChanged(new PropertyChangedEventArgs(nameof(StatusBarBorderThickness))); }
         }
 
 
@@ -156,7 +156,7 @@ namespace GallaNix.Controls
         public bool IsContentCanDragMove
         {
             get => _IsContentCanDragMove;
-            set { if (_IsContentCanDragMove == value) return; _IsContentCanDragMove = value; OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(IsContentCanDragMove))); }
+            set { if (_IsContentCanDragMove == value) return; _IsContentCanDragMove = value; OnPropertyChanged(new PropertyChangedEventArgs(nameof(IsContentCanDragMove))); }
         }
 
 

@@ -135,7 +135,7 @@ namespace GallaNix.Controls
                     boxContainer = new NoticeBoxContainer();
                     // Clears the shared reference so the next notice creates a fresh window, since
                     // a closed window cannot be shown again.
-                    boxContainer.Closed += (i, j) => boxContainer = null;
+                    boxContainer.Closed += (sender, e) => boxContainer = null;
                 }
                 #endregion
 

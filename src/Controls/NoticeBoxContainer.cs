@@ -62,8 +62,8 @@ namespace GallaNix.Controls
         {
             // Replaces the box's own RenderTransform with a new one, so each slide-out starts from
             // x = 0.
-            TranslateTransform tp = new TranslateTransform();
-            box.RenderTransform = tp;
+            TranslateTransform transform = new TranslateTransform();
+            box.RenderTransform = transform;
             // Slides the box 500 px to the right over 0.5 s, which is wider than the 320 px
             // window, so it leaves the view.
             DoubleAnimation animation = new DoubleAnimation(0, 500, new Duration(System.TimeSpan.FromMilliseconds(500)))
@@ -81,7 +81,7 @@ namespace GallaNix.Controls
                     Close();
                 }
             };
-            tp.BeginAnimation(TranslateTransform.XProperty, animation);
+            transform.BeginAnimation(TranslateTransform.XProperty, animation);
         }
 
         public bool RemoveBox(int index)
